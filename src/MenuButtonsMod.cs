@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Numerics;
 
 namespace MenuButtons;
 
