@@ -15,7 +15,7 @@ public sealed class MenuButtonsMod : Kiln.Mod
     private readonly List<string> _log = new();
 
     private static readonly uint[] HandRecipes = [3647579549u, 600408661u, 1498713992u, 573557460u];
-    private static readonly string[] Items = ["Embervale", "Revelwood", "Nomad Highlands", "Kindlewastes"];
+    private static readonly string[] Places = ["Embervale", "Revelwood", "Nomad Highlands", "Kindlewastes"];
     private static readonly string[] Choices = ["Game look", "Kiln look"];
 
     private static readonly Kiln.UiText Label = Kiln.UiText.Of(("en", "Kiln"), ("de", "Kiln"), ("fr", "Kiln"));
@@ -109,8 +109,8 @@ public sealed class MenuButtonsMod : Kiln.Mod
 
         ui.Separator("Widgets");
         if (ui.BeginChild("menubuttons.list", 220f * s, 170f * s))
-            for (var i = 0; i < Items.Length; i++)
-                if (ui.Selectable(Items[i], _selected == i))
+            for (var i = 0; i < Places.Length; i++)
+                if (ui.Selectable(Places[i], _selected == i))
                     _selected = i;
         // EndChild is called whether or not BeginChild returned true.
         ui.EndChild();
@@ -125,7 +125,7 @@ public sealed class MenuButtonsMod : Kiln.Mod
                 _clicks++;
             ui.SameLine();
             if (ui.Button("Toast"))
-                Kiln.Hud.Toast($"{Items[_selected]}: {_note}", Kiln.ToastKind.Positive, 4.0);
+                Kiln.Hud.Toast($"{Places[_selected]}: {_note}", Kiln.ToastKind.Positive, 4.0);
         }
         ui.EndChild();
 
